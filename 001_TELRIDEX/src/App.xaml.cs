@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace TELRIDEX
+{
+    public partial class App : Application
+    {
+    }
+}
