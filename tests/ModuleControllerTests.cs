@@ -39,5 +39,19 @@ namespace Tests
 
             Assert.Equal(new[] { "first.ActivateModule", "first.Cleanup", "second.ActivateModule" }, calls);
         }
+
+        [Fact]
+        public void ChoosingTheSameModuleAgainCleansItUpFirst()
+        {
+            // Module_T50 clears the simulators it found in Cleanup; without it a second activation
+            // lists each simulator twice.
+            List<string> calls = new List<string>();
+            RecordingComponent module = new RecordingComponent("module", calls);
+
+            ModuleController.ActivateModule(module);
+            ModuleController.ActivateModule(module);
+
+            Assert.Equal(new[] { "module.ActivateModule", "module.Cleanup", "module.ActivateModule" }, calls);
+        }
     }
 }

@@ -81,12 +81,12 @@ namespace T50
         }
 
         /// <summary>
-        /// Nothing is released here, but FSVersion appends to sim_paths on every activation.
-        /// Activating the module twice without a restart lists each simulator twice.
+        /// Clears the simulators that FSVersion found, so that the next activation lists each
+        /// one once. TELRIDEX calls this before each activation.
         /// </summary>
         public void Cleanup()
         {
-            
+            sim_paths.Clear();
         }
 
         /// <summary>
