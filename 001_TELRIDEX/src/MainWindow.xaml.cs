@@ -154,7 +154,7 @@ namespace TELRIDEX
                     AddonVersionData data = new AddonVersionData();
                     string object_name_str = object_name.Value.ToString();
 
-                    foreach (System.Xml.Linq.XElement component in element.DescendantNodes())
+                    foreach (System.Xml.Linq.XElement component in element.Descendants())
                     {
                         if (component.Name == null)
                         {
@@ -348,6 +348,10 @@ namespace TELRIDEX
 
         public static void ExtractFileFromResources(string filename, string location, bool overwrite)
         {
+            if (!overwrite && File.Exists(location))
+            {
+                return;
+            }
             System.Windows.Resources.StreamResourceInfo sri = Application.GetResourceStream(new Uri("pack://application:,,,/" + filename));
             Stream stream = sri.Stream;
             if (stream != null)
@@ -386,7 +390,7 @@ namespace TELRIDEX
                     MessageBox.Show("An error occured initializing the working environment of the application." +
                         "\r\n\r\nException Text:\r\n" + ex.ToString(),
                         "File I/O Error", MessageBoxButton.OK, MessageBoxImage.Hand);
-                    Close();
+                    Dispatcher.BeginInvoke(new del_void(Close));
                     return;
                 }
             }
@@ -402,7 +406,7 @@ namespace TELRIDEX
                 MessageBox.Show("An error occured while attempting to load required resources." +
                     "\r\n\r\nException text:\r\n" + ex.ToString(),
                     "Load Error", MessageBoxButton.OK, MessageBoxImage.Hand);
-                Close();
+                Dispatcher.BeginInvoke(new del_void(Close));
                 return;
             }
 

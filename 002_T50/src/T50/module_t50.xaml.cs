@@ -357,9 +357,13 @@ namespace T50
                         File.WriteAllLines(file, contentsFile);
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
-
+                    // A simulator without the T-50 has no such folder or file, and is skipped quietly.
+                    if (!(ex is FileNotFoundException) && !(ex is DirectoryNotFoundException))
+                        MessageBox.Show("There was an error updating \"" + sim_folder + "\"." +
+                            "\r\n\r\nException text:\r\n" + ex.ToString(),
+                            "I/O Error", MessageBoxButton.OK, MessageBoxImage.Error);
                 }
             }
 
