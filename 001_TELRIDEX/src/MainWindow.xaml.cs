@@ -586,7 +586,7 @@ namespace TELRIDEX
 
         // ---> Event Handlers.
 
-        private void grd_header_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        private void grd_wndgrip_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             this.DragMove();
         }
