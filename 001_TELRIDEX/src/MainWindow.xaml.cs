@@ -493,7 +493,7 @@ namespace TELRIDEX
                 {
                     RowDefinition rd = new RowDefinition();
                     rd.Height = new GridLength(159);
-                    grd_grd_addonlist.RowDefinitions.Add(rd);
+                    grd_addonlist.RowDefinitions.Add(rd);
                 }
 
                 Grid grid = new Grid();
@@ -529,7 +529,7 @@ namespace TELRIDEX
                 Grid.SetRow(btn, 2);
                 grid.Children.Add(btn);
 
-                grd_grd_addonlist.Children.Add(grid);
+                grd_addonlist.Children.Add(grid);
 
                 if (cur_col == 2)
                 {
