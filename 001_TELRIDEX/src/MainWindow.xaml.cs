@@ -122,7 +122,7 @@ namespace TELRIDEX
 
                     System.Xml.Linq.XAttribute version = element.Attribute("Version");
                     System.Xml.Linq.XAttribute url = element.Attribute("URL");
-                    switch (name.Value.ToString())
+                    switch (name.Value)
                     {
                         case "TELRIDEX":
                             if (version == null || url == null)
@@ -130,7 +130,7 @@ namespace TELRIDEX
                                 continue;
                             }
 
-                            cur_version_telridex = version.Value.ToString();
+                            cur_version_telridex = version.Value;
                             break;
 
                         case "Updater":
@@ -138,7 +138,7 @@ namespace TELRIDEX
                             {
                                 continue;
                             }
-                            updater_url = url.Value.ToString();
+                            updater_url = url.Value;
                             break;
                     }
                 }
@@ -152,7 +152,7 @@ namespace TELRIDEX
                     }
 
                     AddonVersionData data = new AddonVersionData();
-                    string object_name_str = object_name.Value.ToString();
+                    string object_name_str = object_name.Value;
 
                     foreach (System.Xml.Linq.XElement component in element.Descendants())
                     {
@@ -174,12 +174,12 @@ namespace TELRIDEX
                         switch (component_name)
                         {
                             case "Module":
-                                data.ModuleVersion = version.Value.ToString();
-                                data.ModuleURL = url.Value.ToString();
+                                data.ModuleVersion = version.Value;
+                                data.ModuleURL = url.Value;
                                 break;
 
                             case "Gauge":
-                                data.GaugeVersion = version.Value.ToString();
+                                data.GaugeVersion = version.Value;
                                 break;
                         }
                     }
@@ -360,12 +360,10 @@ namespace TELRIDEX
                 {
                     File.Delete(filename);
                 }
-                BinaryReader reader = new BinaryReader(stream);
                 BinaryWriter writer = new BinaryWriter(new FileStream(location, FileMode.Create));
                 byte[] bytes = new byte[stream.Length];
                 stream.Read(bytes, 0, bytes.Length);
                 writer.Write(bytes);
-                reader.Close();
                 writer.Close();
                 stream.Close();
             }
